@@ -10,8 +10,9 @@ namespace IxviLin.Tests
 {
     /// <summary>
     /// Starts the engine stand-in from the tests' build output, then makes a BrilarenSdk and joins it as
-    /// MainWindow does (handlers attached, then Init), and waits for the engine's data. Dispose closes
-    /// the communication and ends the engine.
+    /// MainWindow does (handlers attached, then Init), and waits for the engine's data. A COM client's
+    /// sink, when given, is added through addEventListener before Init. Dispose closes the
+    /// communication and ends the engine.
     /// </summary>
     internal sealed class EngineRun : IDisposable
     {
@@ -27,7 +28,7 @@ namespace IxviLin.Tests
         internal readonly BlockingCollection<string> Output = new BlockingCollection<string>();
         private readonly Process engine;
 
-        internal EngineRun()
+        internal EngineRun(IBrilarenSdkEvents sink = null)
         {
             engine = new Process();
             engine.StartInfo.FileName = Path.Combine(Folder, "BrilarenQLEngine.exe");
@@ -38,6 +39,8 @@ namespace IxviLin.Tests
             engine.BeginOutputReadLine();
             Expect("Engine ready");
 
+            if (sink != null)
+                Sdk.addEventListener(ref sink);
             Sdk.DataIsReady += (s, e) => Data.Add(new List<DataElement>(Sdk.MediaList));
             Sdk.NewPlayingElement += (s, e) => Playing.Add(Tuple.Create(Sdk.CurrentPlayingElement, e.m_IsTriggeredContent));
             Sdk.Init();
