@@ -1,7 +1,6 @@
 // Part of the engine stand-in (see Program.cs): the service that each connected client talks to.
 using System;
 using System.ServiceModel;
-using System.Threading;
 using System.Threading.Tasks;
 
 namespace BrilarenQLEngine
@@ -66,8 +65,7 @@ namespace BrilarenQLEngine
         {
             Player.Release();
             Console.WriteLine("Engine closing");
-            // The process ends once the reply is on its way.
-            new Thread(() => { Thread.Sleep(300); Environment.Exit(0); }).Start();
+            Program.Closing.Set();
         }
 
         public void HideEngine()

@@ -18,6 +18,11 @@ namespace BrilarenQLEngine
     {
         private const string Address = "net.pipe://localhost/thirdpartyservice";
 
+        /// <summary>
+        /// Set by CloseEngine.
+        /// </summary>
+        internal static readonly ManualResetEvent Closing = new ManualResetEvent(false);
+
         private static int Main()
         {
             // Started as InstDir\BrilarenQLEngine.exe, which is what BrilarenSdk.StartEngine runs, Mono
@@ -57,7 +62,10 @@ namespace BrilarenQLEngine
                 key.SetValue("InstDir", folder);
             }
             Console.WriteLine("Engine ready on " + Address + ", InstDir " + folder);
-            Thread.Sleep(Timeout.Infinite);
+            Closing.WaitOne();
+            // The reply to CloseEngine goes out before the connections close.
+            Thread.Sleep(300);
+            host.Close();
             return 0;
         }
     }
