@@ -13,15 +13,16 @@ namespace BrilarenQLEngine
         /// <summary>
         /// Every call makes its caller a client that is told what plays.
         /// </summary>
-        private static void Register()
+        private static IThirdPartyServiceCallback Register()
         {
-            Player.AddClient(OperationContext.Current.GetCallbackChannel<IThirdPartyServiceCallback>());
+            var client = OperationContext.Current.GetCallbackChannel<IThirdPartyServiceCallback>();
+            Player.AddClient(client);
+            return client;
         }
 
         public bool SynchronizeData()
         {
-            Register();
-            Player.SendData(OperationContext.Current.GetCallbackChannel<IThirdPartyServiceCallback>());
+            Player.SendData(Register());
             return true;
         }
 
