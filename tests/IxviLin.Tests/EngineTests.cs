@@ -146,6 +146,25 @@ namespace IxviLin.Tests
         }
 
         [Fact]
+        public void InitAgainWhileTheOldLoopIsConnectingStillReconnects()
+        {
+            using (var run = new EngineRun())
+            {
+                run.Sdk.CloseEngine();
+                Assert.Empty(run.NextData());
+                // The loop's failed attempt that emptied the lists is followed by a 2 s sleep and then a
+                // 1 s attempt; Init comes during that attempt, so the old loop outlives Init's 2.5 s wait.
+                System.Threading.Thread.Sleep(2250);
+                run.Sdk.Init();
+
+                run.Sdk.StartEngine();
+                Assert.Equal(4, run.NextData().Count);
+                run.Sdk.CloseEngine();
+                Assert.Empty(run.NextData());
+            }
+        }
+
+        [Fact]
         public void AddEventListenerSinkGetsBothEvents()
         {
             var sink = new Sink();

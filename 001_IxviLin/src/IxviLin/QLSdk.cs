@@ -193,6 +193,14 @@ namespace IxviLin
             //Stop any thread or connection
             this.CloseCommunication();
 
+            // An old loop that is still sleeping or connecting past CloseCommunication's wait is
+            // waited for, so that a new one is started below.
+            Thread oldThread = this.ServiceClientConnectionThread;
+            if (oldThread != null && oldThread != Thread.CurrentThread)
+            {
+                oldThread.Join();
+            }
+
             // Start background thread to create service client connection
             if (this.ServiceClientConnectionThread == null)
             {
@@ -240,8 +248,8 @@ namespace IxviLin
             // Clearing bRun ends the loop at its next check, which can be up to 2 seconds away
             // while the thread sleeps.
             this.bRun = false;
-            // The wait is capped at 25 polls of 100 ms, which is 2.5 seconds. Init then skips
-            // creating a thread if the old one has not yet cleared ServiceClientConnectionThread.
+            // The wait is capped at 25 polls of 100 ms, which is 2.5 seconds. Init then waits for
+            // an old thread that has not yet cleared ServiceClientConnectionThread.
             int i = 0;
 
             // Waiting for background thread end
@@ -388,8 +396,9 @@ namespace IxviLin
         /// </summary>
         internal void SetData(Int64[] mediaIdList, string[] mediaNameList, Int32[] mediaTypeList, Int64[] mediaDurationList, Boolean[] mediaIsTriggerList, Int64[] playlistIdList, String[] playlistNameList, Int64[] playlistDurationList)
         {
-            // Initialize media list
-            this.MediaList.Clear();
+            // Initialize media list. The new lists are filled aside and then replace the old ones
+            // whole, so a caller thread iterating the old lists is not disturbed.
+            List<DataElement> mediaList = new List<DataElement>();
             // The media arrays are matched only on the id and name lengths. The type, duration and
             // trigger arrays are indexed as if they had the same length. Mismatched id and name
             // arrays leave MediaList empty.
@@ -399,14 +408,14 @@ namespace IxviLin
             {
                 for (int i = 0; i < mediaIdList.Length; i++)
                 {
-                    this.MediaList.Add(new DataElement(mediaNameList[i], mediaIdList[i], (MediaType)mediaTypeList[i],mediaDurationList[i],mediaIsTriggerList[i] ));
+                    mediaList.Add(new DataElement(mediaNameList[i], mediaIdList[i], (MediaType)mediaTypeList[i],mediaDurationList[i],mediaIsTriggerList[i] ));
                 }
                 // Sorting puts the default media entry first; see DataElement.CompareTo.
-                this.MediaList.Sort();
+                mediaList.Sort();
             }
 
             // Initialize playlist list
-            this.PlaylistList.Clear();
+            List<DataElement> playlistList = new List<DataElement>();
             if (playlistIdList != null &&
                 playlistNameList != null &&
                 playlistIdList.Length == playlistNameList.Length)
@@ -415,10 +424,12 @@ namespace IxviLin
                 {
                     // Every playlist entry gets the playlist type and isTrigger set to false,
                     // whatever the player sent.
-                    this.PlaylistList.Add(new DataElement(playlistNameList[i], playlistIdList[i], MediaType.playlist, playlistDurationList[i],false));
+                    playlistList.Add(new DataElement(playlistNameList[i], playlistIdList[i], MediaType.playlist, playlistDurationList[i],false));
                 }
-                this.PlaylistList.Sort();
+                playlistList.Sort();
             }
+            this.MediaList = mediaList;
+            this.PlaylistList = playlistList;
 
            // Data are ready
             if (this.DataIsReady != null)
@@ -775,6 +786,7 @@ namespace IxviLin
                     {
                         EnginePath = (String)obj;
                     }
+                    rKey.Close();
                 }
             }
             catch (Exception)
@@ -799,6 +811,8 @@ namespace IxviLin
             }
             catch (Exception)
             { }
+            // Disposing releases the process handle only; the engine keeps running.
+            Handle.Dispose();
         }
 
         /// <summary>
@@ -987,10 +1001,10 @@ namespace IxviLin
                         isTriggeredContent = (strArrayToSet[i] == "1");
                         break;
                     case 9:
-                        // Convert.ToInt32 throws on a non-numeric or out-of-range field 9. The
+                        // Convert.ToInt64 throws on a non-numeric or out-of-range field 9. The
                         // exception reaches the catch in GetMediaLog, which aborts the whole read
                         // and returns false with mediaList set to null.
-                        channelId = Convert.ToInt32(strArrayToSet[i]);
+                        channelId = Convert.ToInt64(strArrayToSet[i]);
                         break;
                 }
             }
