@@ -98,11 +98,11 @@ namespace ThirdPartyTestApp
                 }
                 else if (lvMedia.SelectedItems.Count > 1)
                 {
-                    List<DataElement> selectecItems = new List<DataElement>();
+                    List<DataElement> selectedItems = new List<DataElement>();
                     // SelectedItems is a non-generic IList, so each item is cast to DataElement as
                     // it is copied.
-                    foreach (DataElement selectecItem in lvMedia.SelectedItems) selectecItems.Add(selectecItem);
-                    brilarenSdk.PlayMediaList(selectecItems.ToArray(), GetLoopNumber(), GetMediaCut());
+                    foreach (DataElement selectedItem in lvMedia.SelectedItems) selectedItems.Add(selectedItem);
+                    brilarenSdk.PlayMediaList(selectedItems.ToArray(), GetLoopNumber(), GetMediaCut());
                 }
             }
         }

@@ -114,7 +114,7 @@ namespace IxviLin
         // Service client class
         private ThirdPartyServiceClient thirdPartyServiceClient;
         // Implementation of the service callback
-        private ThidPartyServiceCallback serviceCallback;
+        private ThirdPartyServiceCallback serviceCallback;
 
         // Background thread which is responsible to try to estabilsh the connection with the player
         private Thread ServiceClientConnectionThread;
@@ -320,7 +320,7 @@ namespace IxviLin
             {
                 // One callback instance is kept for the life of the SDK and reused by every new
                 // client.
-                this.serviceCallback = new ThidPartyServiceCallback(this);
+                this.serviceCallback = new ThirdPartyServiceCallback(this);
             }
 
             // Create service client if needed
@@ -387,12 +387,12 @@ namespace IxviLin
 
 
         //------------------------------------------------------
-        // Internal API called by ThidPartyServiceCallback
+        // Internal API called by ThirdPartyServiceCallback
         //------------------------------------------------------
         #region 
         /// <summary>
         /// This function is an internal function which is used to set the medias and playlists list.
-        /// It is called by the ThidPartyServiceCallback implementation.
+        /// It is called by the ThirdPartyServiceCallback implementation.
         /// </summary>
         internal void SetData(Int64[] mediaIdList, string[] mediaNameList, Int32[] mediaTypeList, Int64[] mediaDurationList, Boolean[] mediaIsTriggerList, Int64[] playlistIdList, String[] playlistNameList, Int64[] playlistDurationList)
         {
@@ -442,7 +442,7 @@ namespace IxviLin
 
         /// <summary>
         /// Internal function.
-        /// It is called by the ThidPartyServiceCallback.
+        /// It is called by the ThirdPartyServiceCallback.
         /// This method is raised when an element start to be played. 
         /// </summary>
         /// <remarks>
@@ -1104,11 +1104,11 @@ namespace IxviLin
     // class used to receive data from Brilaren Qlayout Player
     //------------------------------------------------------
     [CallbackBehavior(ConcurrencyMode = ConcurrencyMode.Reentrant)]
-    class ThidPartyServiceCallback : IThirdPartyServiceCallback
+    class ThirdPartyServiceCallback : IThirdPartyServiceCallback
     {
         #region
         BrilarenSdk TheQLSdk;
-        public ThidPartyServiceCallback(BrilarenSdk qLSdk)
+        public ThirdPartyServiceCallback(BrilarenSdk qLSdk)
         {
             this.TheQLSdk = qLSdk;
         }
