@@ -80,10 +80,9 @@ namespace ThirdPartyTestApp
 
         private bool GetMediaCut()
         {
-            bool? mediaCut = chkMediaCut.IsChecked;
             // IsChecked is a nullable bool because a three-state check box can be indeterminate.
             // Null is treated as true, matching the box's checked default.
-            return mediaCut.HasValue == true ? mediaCut.GetValueOrDefault() : true;
+            return chkMediaCut.IsChecked ?? true;
         }
 
         private void buttonPlayMedia_Click(object sender, RoutedEventArgs e)

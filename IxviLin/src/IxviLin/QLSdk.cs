@@ -207,7 +207,7 @@ namespace IxviLin
                 // This must be set before Start, because CloseCommunication just cleared it and
                 // the new loop would otherwise exit at once.
                 bRun = true;
-                this.ServiceClientConnectionThread = new Thread(new ThreadStart((ServiceClientConnectionFunction)));
+                this.ServiceClientConnectionThread = new Thread(new ThreadStart(ServiceClientConnectionFunction));
                 this.ServiceClientConnectionThread.IsBackground = true;
                 this.ServiceClientConnectionThread.Start();
 
